@@ -238,22 +238,24 @@ namespace RoyMsgHandler
         /// </summary>
         private static string SearchFileForText(string fileName, string textToSearchFor)
         {
-            StreamReader sr = File.OpenText(fileName);
-            while (sr.EndOfStream == false)
+            using (StreamReader sr = File.OpenText(fileName))
             {
-                string line = sr.ReadLine();
-                if (line.ToUpper().Contains(textToSearchFor.ToUpper()))
+                while (sr.EndOfStream == false)
                 {
-                    int counter = 0;
-                    foreach (char c in line)
+                    string line = sr.ReadLine();
+                    if (line.ToUpper().Contains(textToSearchFor.ToUpper()))
                     {
-                        if (c == '=')
+                        int counter = 0;
+                        foreach (char c in line)
                         {
-                            string strVal = line.Substring(counter + 1);
-                            return strVal;
-                        }
+                            if (c == '=')
+                            {
+                                string strVal = line.Substring(counter + 1);
+                                return strVal;
+                            }
 
-                        counter += 1;
+                            counter += 1;
+                        }
                     }
                 }
             }
