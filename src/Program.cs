@@ -167,8 +167,7 @@ namespace RoyMsgHandler
             string folderDetails = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string languageFile = folderDetails + "\\Language.ini";
 
-            CultureInfo ci = CultureInfo.CurrentCulture;
-            int currentCultureCode = ci.LCID;
+            int currentCultureCode = CultureInfo.CurrentCulture.LCID;
             // The LCID is formatted as four lowercase hex digits with a "0x" prefix. For example,
             // 1033 becomes "0x0409", which is the text searched for in Language.ini.
             string langCodeInInt = string.Format("{0:x4}", currentCultureCode);
@@ -250,8 +249,7 @@ namespace RoyMsgHandler
                         {
                             if (c == '=')
                             {
-                                string strVal = line.Substring(counter + 1);
-                                return strVal;
+                                return line.Substring(counter + 1);
                             }
 
                             counter += 1;
