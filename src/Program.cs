@@ -164,20 +164,20 @@ namespace RoyMsgHandler
 
         private static string FindIniFilePath(string iniFileName)
         {
-            string folderDetails = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            string languageFile = folderDetails + "\\Language.ini";
+            string exeFolder = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string languageFile = exeFolder + "\\Language.ini";
 
             int currentCultureCode = CultureInfo.CurrentCulture.LCID;
             // The LCID is formatted as four lowercase hex digits with a "0x" prefix. For example,
             // 1033 becomes "0x0409", which is the text searched for in Language.ini.
-            string langCodeInInt = string.Format("{0:x4}", currentCultureCode);
-            string cultureCodemultiStr = "0x" + langCodeInInt;
+            string langCodeInHex = string.Format("{0:x4}", currentCultureCode);
+            string cultureCodeStr = "0x" + langCodeInHex;
 
             // Language.ini is always opened, even when the culture is US English; the file must
             // exist next to the executable.
-            string readLangvalue = SearchFileForText(languageFile, cultureCodemultiStr);
-            string translationFilePath = folderDetails + "\\" + readLangvalue;
-            string iniFilePath = translationFilePath + iniFileName;
+            string readLangvalue = SearchFileForText(languageFile, cultureCodeStr);
+            string translationFolder = exeFolder + "\\" + readLangvalue;
+            string iniFilePath = translationFolder + iniFileName;
 
             // The fallback to 1033 is used only when the localized folder has no INI file. The
             // returned fallback path is not checked for existence.
@@ -188,12 +188,12 @@ namespace RoyMsgHandler
 
             // 1033 is the LCID for US English, which is the fallback language.
             currentCultureCode = 1033;
-            langCodeInInt = string.Format("{0:x4}", currentCultureCode);
-            cultureCodemultiStr = "0x" + langCodeInInt;
+            langCodeInHex = string.Format("{0:x4}", currentCultureCode);
+            cultureCodeStr = "0x" + langCodeInHex;
 
-            readLangvalue = SearchFileForText(languageFile, cultureCodemultiStr);
-            translationFilePath = folderDetails + "\\" + readLangvalue;
-            iniFilePath = translationFilePath + iniFileName;
+            readLangvalue = SearchFileForText(languageFile, cultureCodeStr);
+            translationFolder = exeFolder + "\\" + readLangvalue;
+            iniFilePath = translationFolder + iniFileName;
             return iniFilePath;
         }
 
