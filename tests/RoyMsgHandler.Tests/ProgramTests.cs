@@ -14,7 +14,7 @@ namespace RoyMsgHandler.Tests
     public class ProgramTests
     {
         static readonly string testFolder = AppDomain.CurrentDomain.BaseDirectory;
-        static readonly string exeFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(testFolder,
+        static readonly string exeFolder = Path.GetFullPath(Path.Combine(testFolder,
             "..", "..", "..", "..", "..", "src", "bin", new DirectoryInfo(testFolder).Parent.Name, "net48"));
 
         static ProcessStartInfo StartInfo(string fileName, string arguments, string folder)
@@ -70,9 +70,9 @@ namespace RoyMsgHandler.Tests
         [Fact]
         public void FallsBackToEnglishWhereTheLanguageFolderHasNoIniFile()
         {
-            string copy = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+            string copy = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Process.Start(StartInfo("cp", "-r \"" + exeFolder + "\" \"" + copy + "\"", testFolder)).WaitForExit();
-            File.AppendAllText(System.IO.Path.Combine(copy, "Language.ini"), "0x040c=Langauge\\French\n");
+            File.AppendAllText(Path.Combine(copy, "Language.ini"), "0x040c=Langauge\\French\n");
             try
             {
                 Assert.Equal(new[] { "The input file was not found." }, Boxes("fr_FR.UTF-8", copy, "/M5"));
